@@ -1,0 +1,19 @@
+using System;
+using System.ComponentModel;
+
+namespace Pelranix.Components.Extensions.Extensions
+{
+    public static class EnumStatic
+    {
+        public static string GetEnumDescription(this Enum value)
+        {
+            // Throws for a value that is not a named member, such as a combined flags value,
+            // because GetField returns null.
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
+            if (attributes != null && attributes.Length > 0)
+                return attributes[0].Description;
+            else
+                return value.ToString();
+        }
+    }
+}

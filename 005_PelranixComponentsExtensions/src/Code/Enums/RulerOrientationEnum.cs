@@ -1,0 +1,11 @@
+namespace Pelranix.Components.Extensions.Code.Enums
+{
+    /// <summary>
+    /// Orientation of a ruler element.
+    /// </summary>
+    public enum RulerOrientationEnum
+    {
+        Vertical,
+        Horizontal
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pelranix.Components.Extensions.Xf.Code.Enums
+{
+    /// <summary>
+    /// Screen orientation, portrait or landscape.
+    /// </summary>
+    public enum DeviceOrientation
+    {
+        Portrait,
+        Landscape
+    }
+}

@@ -1,0 +1,42 @@
+using Pelranix.Components.Extensions.Classes.Enumerations;
+using Xamarin.Forms;
+
+namespace Pelranix.Components.Extensions.Xf.Helpers
+{
+  public class CommonHelper
+  {
+
+    /// <summary>
+    /// Maps Device.RuntimePlatform to Platform. macOS becomes OsX, and any runtime string not
+    /// listed falls back to Windows.
+    /// </summary>
+    public static Platform GetCurrentPlatform()
+    {
+
+      string _tmpPlatformString = Device.RuntimePlatform;
+
+      switch (_tmpPlatformString)
+      {
+
+        case @"UWP":
+          return Platform.UWP;
+
+        case @"Android":
+          return Platform.Android;
+
+        case @"iOS":
+          return Platform.iOS;
+
+        case @"macOS":
+          return Platform.OsX;
+
+        default:
+          return Platform.Windows;
+
+      }
+
+    }
+
+  }
+
+}
