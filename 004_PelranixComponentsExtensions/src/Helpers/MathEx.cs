@@ -116,7 +116,7 @@ namespace Pelranix.Components.Extensions.Helpers
         /// <summary>
         /// Clamps value into [min, max]; when min is greater than max, max wins.
         /// </summary>
-        public static double MinMax(double value, double min, double max)
+        public static double MinMax(this double value, double min, double max)
         {
             return Math.Min(max, Math.Max(min, value));
         }

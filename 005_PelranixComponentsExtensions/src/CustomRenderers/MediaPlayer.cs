@@ -610,7 +610,7 @@ namespace Pelranix.Components.Extensions.CustomRenderers
                 if (InternalDispose != null) InternalDispose();
             }
             catch (Exception ex) {
-                TraceX.WriteLine(TraceXLevel.Error, "HandledException at MediaPlayer Disposing", "extension.sf.portable.mediaplayer", ex);
+                TraceX.WriteLine(TraceXLevel.HandledException, "HandledException at MediaPlayer Disposing", "extension.sf.portable.mediaplayer", ex);
             }
 
             m_IsDisposed = true;

@@ -19,12 +19,12 @@ namespace Pelranix.Components.Extensions.Xf
     {
       EnvironmentEx.CurrentPlatform = CommonHelper.GetCurrentPlatform();
 
-      TraceX.InitFromXamarin(assemblyType: typeForVersionString);
+      TraceX.InitFromXamarin(typeForVersionString: typeForVersionString);
 
       // Must be done here, since we need Xamarin.Forms assembly loaded before we can use DependenceyService from it!
       UpdateAppVersionAndBuildNumber();
 
-      TraceX.WriteLine(level: TraceXLevel.Error, program: @"SayHello", message: @"Pelranix.Components.Extensions.Xf.Loadassembly");
+      TraceX.WriteLine(level: TraceXLevel.Important, category: @"SayHello", message: @"Pelranix.Components.Extensions.Xf.Loadassembly");
       Classes.SayHello.LoadAssembly();
 
     }
@@ -48,8 +48,8 @@ namespace Pelranix.Components.Extensions.Xf
 
           _tmpBuildAsInt = -2;
 
-          TraceX.WriteWarning(Message: @"DependencyService read build number/version returns null", Program: @"Pelranix.Components.Extensions.Xf.Loadassembly");
-          TraceX.SetXfBuildVersionString(VersionString: _tmpVersionNumberAsString, BuildOrRevision: _tmpBuildAsInt);
+          TraceX.WriteWarning(message: @"DependencyService read build number/version returns null", category: @"Pelranix.Components.Extensions.Xf.Loadassembly");
+          TraceX.SetXfBuildVersionString(versionString: _tmpVersionNumberAsString, buildNumber: _tmpBuildAsInt);
 
           return;
 
@@ -59,7 +59,7 @@ namespace Pelranix.Components.Extensions.Xf
 
           _tmpBuildAsInt = _tmpDependencyService.GetBuild();
           _tmpVersionNumberAsString = _tmpDependencyService.GetVersion();
-          TraceX.SetXfBuildVersionString(VersionString: _tmpVersionNumberAsString, BuildOrRevision: _tmpBuildAsInt);
+          TraceX.SetXfBuildVersionString(versionString: _tmpVersionNumberAsString, buildNumber: _tmpBuildAsInt);
           return;
 
         }
@@ -69,7 +69,7 @@ namespace Pelranix.Components.Extensions.Xf
       {
 
         // On failure the exception message is stored in place of the version string.
-        TraceX.SetXfBuildVersionString(VersionString: ex.Message ?? string.Empty, BuildOrRevision: -2);
+        TraceX.SetXfBuildVersionString(versionString: ex.Message ?? string.Empty, buildNumber: -2);
         TraceX.WriteHandledException("HE at read build number/version of app", "Pelranix.Components.Extensions.Xf.Loadassembly", null, ex, true);
         return;
 

@@ -19,16 +19,16 @@ namespace Pelranix.Components.Extensions.Xf.Helpers
       {
 
         case @"UWP":
-          return Platform.UWP;
+          return Platform.Uwp;
 
         case @"Android":
           return Platform.Android;
 
         case @"iOS":
-          return Platform.iOS;
+          return Platform.Ios;
 
         case @"macOS":
-          return Platform.OsX;
+          return Platform.MacOs;
 
         default:
           return Platform.Windows;

@@ -4,6 +4,7 @@ namespace Bravelio.Applications.Zalridex.Data.Enumerations {
 	/// </summary>
 	public enum DeviceType {
 		Unknown = 0,
-		LowBro
+		LowBro,
+		Tab
 	}
 }
