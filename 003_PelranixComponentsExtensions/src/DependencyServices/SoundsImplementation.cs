@@ -10,6 +10,8 @@ using Pelranix.Components.Extensions.Tracing;
 
 using XF = Xamarin.Forms;
 
+[assembly: XF.Dependency(typeof(Pelranix.Components.Extensions.DependencyServices.SoundsImplementation))]
+
 namespace Pelranix.Components.Extensions.DependencyServices
 {
     /// <summary>
@@ -38,7 +40,7 @@ namespace Pelranix.Components.Extensions.DependencyServices
             }
             catch(Exception ex)
             {
-                TraceX.WriteLine(TraceXLevel.Warnings, "Android.SoundsImplementation.KeyboardClick", "HandledException", ex);
+                TraceX.WriteLine(TraceXLevel.Warning, "Android.SoundsImplementation.KeyboardClick", "HandledException", ex);
             }
         }
         public void Vibrate (long duration)
@@ -58,7 +60,7 @@ namespace Pelranix.Components.Extensions.DependencyServices
             }
             catch(Exception ex)
             {
-                TraceX.WriteLine(TraceXLevel.Warnings, "Android.SoundsImplementation.Vibrate", "HandledException", ex);
+                TraceX.WriteLine(TraceXLevel.Warning, "Android.SoundsImplementation.Vibrate", "HandledException", ex);
             }
         }
     }

@@ -9,6 +9,8 @@ using Android.Views;
 using Pelranix.Components.Extensions.Xf.DependencyServices;
 using XF = Xamarin.Forms;
 
+[assembly: XF.Dependency(typeof(Pelranix.Components.Extensions.DependencyServices.StatusBarVisibilityImplementation))]
+
 namespace Pelranix.Components.Extensions.DependencyServices
 {
     public class StatusBarVisibilityImplementation : IStatusBarVisibility

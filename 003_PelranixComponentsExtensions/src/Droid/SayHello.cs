@@ -17,7 +17,7 @@ namespace Pelranix.Components.Extensions.Droid
         public static void LoadAssembly(Type typeForVersionString)
         {
             Pelranix.Components.Extensions.Xf.SayHello.LoadAssembly(typeForVersionString);
-            TraceX.WriteLine(TraceXLevel.Banners, nameof(SayHello), "Extensions.Droid.Loadassembly");
+            TraceX.WriteLine(TraceXLevel.Important, nameof(SayHello), "Extensions.Droid.Loadassembly");
         }
         public static void LoadAssembly(FormsAppCompatActivity currentMainActivity, Type typeForVersionString)
         {

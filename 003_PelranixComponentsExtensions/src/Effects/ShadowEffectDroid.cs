@@ -7,6 +7,9 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ResolutionGroupName("Bravelio")]
+[assembly: ExportEffect(typeof(Pelranix.Components.Extensions.Effects.ShadowEffectDroid), "ShadowEffect")]
+
 namespace Pelranix.Components.Extensions.Effects
 {
     /// <summary>
