@@ -25,7 +25,9 @@ namespace Xamarin.Forms
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
-            Device.PlatformServices = new Platform.Android.AndroidPlatformServices();
+            // A platform already running in the process (the app's stand-in host in the test run) is kept.
+            try { _ = Device.PlatformServices; }
+            catch (InvalidOperationException) { Device.PlatformServices = new Platform.Android.AndroidPlatformServices(); }
             Registrar.RegisterAll(Array.Empty<Type>());
         }
     }

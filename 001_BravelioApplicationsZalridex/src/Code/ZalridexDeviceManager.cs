@@ -168,9 +168,8 @@ namespace Bravelio.Applications.Zalridex.Code
                     }
                 }
 
-                // Indexes are renumbered only when something was added, not when a device was
-                // removed.
-                if (newIds.Count > 0)
+                // Indexes are renumbered when something was added or removed.
+                if (newIds.Count > 0 || remove.Count > 0)
                     RefreshIndexInList();
             }
         }
@@ -240,7 +239,7 @@ namespace Bravelio.Applications.Zalridex.Code
                             m_Devices.Add(dev);
                 }
 
-                if (newSerials.Count > 0)
+                if (newSerials.Count > 0 || remove.Count > 0)
                     RefreshIndexInList();
             }
         }

@@ -1,4 +1,4 @@
-using Pelranix.Components.Extensions.Classes.Mvvm;
+using Pelranix.Components.Extensions.Classes;
 using System;
 
 namespace Bravelio.Applications.Zalridex.Models
@@ -7,7 +7,7 @@ namespace Bravelio.Applications.Zalridex.Models
     /// Observable so that bindings refresh when a property changes; SetProperty raises the change
     /// only through the base class.
     /// </summary>
-    public class DeviceCharacteristic : ObservableObject
+    public class DeviceCharacteristic : BaseNotifyPropertyChanged
     {
         private string name;
 

@@ -36,7 +36,7 @@ namespace Bravelio.Applications.Zalridex.Code.MarkupExtensions
         public static ImageSource GetImageFromResource(string resourceName)
         {
 
-            var imageSource = ImageSource.FromResource(resourceName, null);
+            var imageSource = ImageSource.FromResource(resourceName, (System.Reflection.Assembly)null);
 
             return imageSource;
         }

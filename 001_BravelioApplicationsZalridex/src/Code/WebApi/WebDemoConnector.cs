@@ -23,6 +23,12 @@ namespace Bravelio.Applications.Zalridex.Code.WebApi
 
         private string m_ClientBaseAddress = "https://grill-service.example/";
 
+        /// <summary>
+        /// Setting: the address of the grill web service; when set (before the first call), it
+        /// replaces the default address.
+        /// </summary>
+        public static string ServiceAddress { get; set; }
+
         public WebDemoConnector()
         {
             InitializeThings();
@@ -90,8 +96,7 @@ namespace Bravelio.Applications.Zalridex.Code.WebApi
             }
 
 
-            // The switchedOn argument is not part of the query string.
-            await SecureAction($"api/zalridex/setswitchedon?serialnumber={serialNumber}");
+            await SecureAction($"api/zalridex/setswitchedon?serialnumber={serialNumber}&switchedon={switchedOn}");
 
 
         }
@@ -189,7 +194,7 @@ namespace Bravelio.Applications.Zalridex.Code.WebApi
 
                 m_Client = new HttpClient()
                 {
-                    BaseAddress = new Uri(m_ClientBaseAddress)
+                    BaseAddress = new Uri(ServiceAddress ?? m_ClientBaseAddress)
                 };
                 m_Client.DefaultRequestHeaders.Accept.Clear();
                 m_Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));

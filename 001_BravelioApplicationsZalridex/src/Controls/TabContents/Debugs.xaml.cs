@@ -96,9 +96,9 @@ namespace Bravelio.Applications.Zalridex.Controls.TabContents
 
             var maximumEntries = 100;
 
-            // The list settles at 101 entries: trimming runs before the insert, so a list of 101
-            // drops to 100 and the new entry brings it back to 101.
-            while (list.Count > maximumEntries)
+            // Trimming runs before the insert, so it leaves room for the new entry: the list holds
+            // at most maximumEntries.
+            while (list.Count >= maximumEntries)
             {
                 list.RemoveAt(list.Count - 1);
             }

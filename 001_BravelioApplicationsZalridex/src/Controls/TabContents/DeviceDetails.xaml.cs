@@ -16,6 +16,7 @@ namespace Bravelio.Applications.Zalridex.Controls.TabContents
 {
 	/// <summary>
 	/// Das aktuelle Device, dessen Temperatur, Temp Min, Temp Max wird angezeigt
+	/// Shows the temperatures, alarm and power state of a single device.
 	/// </summary>
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DeviceDetails : TabContentParent
@@ -231,6 +232,27 @@ namespace Bravelio.Applications.Zalridex.Controls.TabContents
             UpdateAlarmButtonUi();
 
             m_FlashingTimer.Start();
+        }
+
+        /// <summary>
+        /// Alarm-Icon entsprechend m_AlarmIconMode anzeigen; beim Blinken wechseln sich rot und weiß ab.
+        /// </summary>
+        private void UpdateAlarmButtonUi()
+        {
+            switch (m_AlarmIconMode)
+            {
+                case AlarmIconMode.Active:
+                    m_BtnAlarm.Source = m_ImgSourceAlarmActive;
+                    break;
+
+                case AlarmIconMode.Flashing:
+                    m_BtnAlarm.Source = m_AlarmFlashingAlternation ? m_ImgSourceAlarmActive : m_ImgSourceAlarmFlashing;
+                    break;
+
+                default:
+                    m_BtnAlarm.Source = m_ImgSourceAlarmInactive;
+                    break;
+            }
         }
 
         /// <summary>

@@ -1,0 +1,79 @@
+using System.Diagnostics;
+using Bravelio.Applications.Zalridex.Code.WebApi;
+using FormsHost;
+using Plugin.BluetoothLE;
+using Xunit;
+using ZalridexApp = Bravelio.Applications.Zalridex.Applications.App;
+
+namespace Zalridex.Tests.App
+{
+    /// <summary>
+    /// The app as its host starts it, once for all app tests: one stand-in grill in range and the
+    /// grill web service replacement on a free loopback port.
+    /// </summary>
+    public sealed class AppFixture : IDisposable
+    {
+        public MainLoop Loop { get; }
+        public ZalridexApp App { get; private set; }
+        public string ServiceAddress { get; }
+        /// <summary>What the screen showed right after the start.</summary>
+        public string StartScreen { get; private set; }
+        private readonly Process m_Service;
+
+        public AppFixture()
+        {
+            m_Service = StartService(out string address);
+            ServiceAddress = address;
+            WebDemoConnector.ServiceAddress = address;
+            StandInGrills.Create(1);
+
+            Loop = HostPlatform.Init();
+            Loop.Invoke(() =>
+            {
+                Pelranix.Components.Extensions.Xf.SayHello.LoadAssembly(typeof(ZalridexApp));
+                App = new ZalridexApp();
+                App.SendStart();
+                StartScreen = Screen.Show();
+            });
+        }
+
+        /// <summary>Starts the grill web service on a free port of 127.0.0.1 and returns its address.</summary>
+        public static Process StartService(out string address, string devicesFile = null)
+        {
+            string dll = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "GrillWebService", "bin",
+                new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "GrillWebService.dll");
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (var a in new[] { dll, "--urls", "http://127.0.0.1:0" }) info.ArgumentList.Add(a);
+            if (devicesFile != null) { info.ArgumentList.Add("--devices"); info.ArgumentList.Add(devicesFile); }
+            var process = Process.Start(info);
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("Now listening on: ")) { }
+            if (line == null) throw new InvalidOperationException("the grill web service did not start");
+            address = line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim() + "/";
+            process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+            return process;
+        }
+
+        /// <summary>Waits up to the timeout for the condition, checked on the main thread.</summary>
+        public bool WaitFor(Func<bool> condition, double seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (Loop.Invoke(condition)) return true;
+                Thread.Sleep(50);
+            }
+            return Loop.Invoke(condition);
+        }
+
+        public void Dispose()
+        {
+            try { m_Service.Kill(); } catch (InvalidOperationException) { }
+        }
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+}
