@@ -8,8 +8,8 @@ using ZalridexApp = Bravelio.Applications.Zalridex.Applications.App;
 namespace Zalridex.Tests.App
 {
     /// <summary>
-    /// The app as its host starts it, once for all app tests: one stand-in grill in range and the
-    /// grill web service replacement on a free loopback port.
+    /// The app as its host starts it, once for all app tests; right after its start, one stand-in
+    /// grill comes in range and the grill web service replacement starts on a free loopback port.
     /// </summary>
     public sealed class AppFixture : IDisposable
     {
@@ -22,10 +22,12 @@ namespace Zalridex.Tests.App
 
         public AppFixture()
         {
-            m_Service = StartService(out string address);
-            ServiceAddress = address;
-            WebDemoConnector.ServiceAddress = address;
-            StandInGrills.Create(1);
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            ServiceAddress = $"http://127.0.0.1:{port}/";
+            WebDemoConnector.ServiceAddress = ServiceAddress;
 
             Loop = HostPlatform.Init();
             Loop.Invoke(() =>
@@ -35,15 +37,17 @@ namespace Zalridex.Tests.App
                 App.SendStart();
                 StartScreen = Screen.Show();
             });
+            StandInGrills.Create(1);
+            m_Service = StartService(out _, null, port);
         }
 
         /// <summary>Starts the grill web service on a free port of 127.0.0.1 and returns its address.</summary>
-        public static Process StartService(out string address, string devicesFile = null)
+        public static Process StartService(out string address, string devicesFile = null, int port = 0)
         {
             string dll = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "GrillWebService", "bin",
                 new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "GrillWebService.dll");
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var a in new[] { dll, "--urls", "http://127.0.0.1:0" }) info.ArgumentList.Add(a);
+            foreach (var a in new[] { dll, "--urls", $"http://127.0.0.1:{port}" }) info.ArgumentList.Add(a);
             if (devicesFile != null) { info.ArgumentList.Add("--devices"); info.ArgumentList.Add(devicesFile); }
             var process = Process.Start(info);
             string line;
