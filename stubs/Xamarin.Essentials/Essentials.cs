@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Essentials (MainThread, Preferences, AppInfo): MainThread hands work to
 // Xamarin.Forms' main thread; Preferences are kept as key=value lines in
 // $ZALRIDEX_PREFERENCES/preferences.txt (default: the user's local application data folder, sub-folder
-// Zalridex), so they survive a restart; AppInfo prints what was asked for.
+// Zalridex), so they survive a restart; AppInfo prints and counts what was asked for.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -76,8 +76,12 @@ namespace Xamarin.Essentials
 
 	public static class AppInfo
 	{
+		/// <summary>How often the settings page was asked for.</summary>
+		public static int SettingsUIShown { get; private set; }
+
 		public static void ShowSettingsUI()
 		{
+			SettingsUIShown++;
 			Console.WriteLine("[AppInfo] the app's settings page was asked for");
 		}
 	}

@@ -19,8 +19,9 @@ namespace Bravelio.Applications.Zalridex.Windows
     /// </summary>
     public MainPage()
       {
-      InitializeComponent();
+      // Hooked up first: the TabbedPage makes its first tab current while the XAML adds it.
       CurrentPageChanged += MainPage_CurrentPageChanged;
+      InitializeComponent();
       }
 
 
