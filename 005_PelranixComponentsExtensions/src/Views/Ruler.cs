@@ -94,6 +94,9 @@ namespace Pelranix.Components.Extensions.Views
 			this.Content = m_InnerCanvas;
 
 			this.SizeChanged += this.Ruler_SizeChanged;
+			var panGesture = new PanGestureRecognizer();
+			panGesture.PanUpdated += this.PanGesture_PanUpdated;
+			this.GestureRecognizers.Add(panGesture);
 		}
 
 		double x;

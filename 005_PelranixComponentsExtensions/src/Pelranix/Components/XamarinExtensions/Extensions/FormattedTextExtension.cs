@@ -29,10 +29,11 @@ namespace Pelranix.Components.XamarinExtensions.Extensions
             label.FormattedText = parser.Parse(text);
 
             // Underline ranges reach only a LabelEx; on a plain Label underline tags change
-            // nothing. Ranges are appended, so a second call keeps the earlier ones.
+            // nothing. The ranges of the earlier text are replaced by those of this one.
             var labelEx = label as LabelEx;
             if (labelEx != null)
             {
+                labelEx.ExtendedAttributes.Ranges.Clear();
                 labelEx.ExtendedAttributes.Ranges.AddRange(parser.ExtendedAttributes.Ranges);
             }
         }

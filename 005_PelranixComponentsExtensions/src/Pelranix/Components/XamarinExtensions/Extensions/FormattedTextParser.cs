@@ -136,8 +136,8 @@ namespace Pelranix.Components.XamarinExtensions.Extensions
                 });
             }
 
-            // The position counts only text passed through AddText; the paragraph spacer span is
-            // not counted, so later ranges are not shifted by it.
+            // The position counts the text passed through AddText; AddParagraph adds its spacer
+            // span's length, so later ranges point at their own characters.
             m_ResultTextCurrentPosition += text.Length;
 
             m_Result.Spans.Add(span);
@@ -245,7 +245,10 @@ namespace Pelranix.Components.XamarinExtensions.Extensions
             AddText(Environment.NewLine);
 
             if (Settings.ParagraphMargin > 0)
+            {
                 m_Result.Spans.Add(new Span { FontSize = Settings.ParagraphMargin, FontFamily = Label.FontFamily, Text = " " + Environment.NewLine });
+                m_ResultTextCurrentPosition += 1 + Environment.NewLine.Length;
+            }
         }
     }
 }
