@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Zalridex.Tests.Extensions
 {
+    [Collection("TraceX")]
     public class BuildGapTests
     {
         [Fact]

@@ -46,19 +46,17 @@ namespace Pelranix.Components.Extensions.Classes
         {
             m_TaskIntervall = taskIntervall;
             m_CancelToken = cancelToken;
+            StartDriveDetectionTask();
         }
 
-        /// <summary>
-        /// Nothing in this class calls this method, so polling does not start by itself.
-        /// </summary>
         private void StartDriveDetectionTask() 
         {
             var Task = System.Threading.Tasks.Task.Run(() => DriveDetectionTask());
         }
 
         /// <summary>
-        /// This is async void. The Task.Delay on cancellation throws TaskCanceledException, which
-        /// escapes this method.
+        /// This is async void. The cancelled Task.Delay is swallowed by ContinueWith, so
+        /// cancellation ends the loop instead of escaping this method.
         /// </summary>
         private async void DriveDetectionTask()
         {
@@ -92,7 +90,7 @@ namespace Pelranix.Components.Extensions.Classes
                 // The list is replaced rather than changed in place, so the removal loop above
                 // enumerates a list that is never modified.
                 s_CurrentRoots = LocalDriveRoots;
-                await System.Threading.Tasks.Task.Delay(m_TaskIntervall, m_CancelToken);
+                await System.Threading.Tasks.Task.Delay(m_TaskIntervall, m_CancelToken).ContinueWith(t => { });
             } while (!m_CancelToken.IsCancellationRequested);
         }
     }

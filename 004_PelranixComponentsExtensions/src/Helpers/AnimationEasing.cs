@@ -52,9 +52,9 @@ namespace Pelranix.Components.Extensions.Helpers
 				return 0.5 * percentage * percentage * percentage;
 
 			// Shifting the second half to -1..0 makes the cubic end at 1: at input 1 the value is
-			// -0.5 * (0 - 2) = 1.
+			// 0.5 * (0 + 2) = 1.
 			percentage -= 2.0;
-			return -0.5 * (percentage * percentage * percentage + 2.0);
+			return 0.5 * (percentage * percentage * percentage + 2.0);
 		}
 
 		public static double SinusIn(double percentage)
@@ -79,8 +79,8 @@ namespace Pelranix.Components.Extensions.Helpers
 
 		public static double BounceIn(double progress)
 		{
-			// BounceIn is not the mirrored curve; 1 - BounceOut(p) maps 0 to 1 and 1 to 0.
-			return 1 - BounceOut(progress);
+			// BounceIn is the mirrored curve: 1 - BounceOut(1 - p) maps 0 to 0 and 1 to 1.
+			return 1 - BounceOut(1 - progress);
 		}
 
 		public static double BounceOut(double progress)

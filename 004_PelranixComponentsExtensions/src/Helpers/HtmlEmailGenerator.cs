@@ -123,9 +123,7 @@ namespace Pelranix.Components.Extensions.Helpers
 						cell = cell.AddElement("a", new StringStringTuple("href", hyperLink));
 					}
 				}
-				// Bold is always passed as false here, so the fontBold argument of AddTableCell
-				// has no effect.
-				AddParagraph(cell, cellText, classOfParagraph, fontColor, false, true);
+				AddParagraph(cell, cellText, classOfParagraph, fontColor, fontBold, true);
 			}
 			return returnValue;
 		}

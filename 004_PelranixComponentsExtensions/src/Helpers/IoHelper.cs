@@ -500,9 +500,8 @@ namespace Pelranix.Components.Extensions.Helpers
                 //dann RekursivSubdirs
                 foreach (string s in Directory.GetDirectories(targetDir))
                 {
-                    // The recursive call's DeleteResult is discarded, so exceptions from
-                    // subfolders never reach ret.Exceptions.
                     var ret2 = DeleteDirectory(s, ignoreExceptions, traceExceptions, true);
+                    ret.Exceptions.AddRange(ret2.Exceptions);
                 }
             }
             catch (Exception exFi)

@@ -35,7 +35,8 @@ namespace Pelranix.Components.Extensions.Io
 					// space in " b".
 					doNotCopyPatternsArray = doNotCopyPatterns.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
 				}
-				CopyFilesAndSubDirectories(sourceDir, target, doNotCopyPatternsArray, writeTraceForEveryFile);
+				if (includeSubDirectories) { CopyFilesAndSubDirectories(sourceDir, target, doNotCopyPatternsArray, writeTraceForEveryFile); }
+				else { CopyFilesOfDir(sourceDir, target, doNotCopyPatternsArray, writeTraceForEveryFile); }
 			}
 		}
 
@@ -95,8 +96,6 @@ namespace Pelranix.Components.Extensions.Io
 		{
 			CopyFilesOfDir(sourceDir, targetDir, doNotCopyPatterns, writeTraceForEveryFile);
 
-			// Subdirectories are always recursed, whatever the includeSubDirectories argument of
-			// Copy says.
 			foreach (var di in sourceDir.GetDirectories())
 			{
 				CopyFilesAndSubDirectories(di, Path.Combine(targetDir, di.Name),  doNotCopyPatterns, writeTraceForEveryFile);

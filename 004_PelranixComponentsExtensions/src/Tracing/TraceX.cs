@@ -679,8 +679,7 @@ namespace Pelranix.Components.Extensions.Tracing
 		{
 			get
 			{
-                // This always returns zero, so the uptime string reads "0d 0h 0m 0s".
-                return new TimeSpan();
+                return TimeSpan.FromMilliseconds(Environment.TickCount64);
 			}
 		}
 
@@ -1611,7 +1610,7 @@ namespace Pelranix.Components.Extensions.Tracing
                         strippedCallerSourceFilePath = Path.GetFileName(callerSourceFilePath);
                     }
                     catch { }
-                    categoryString = string.Format("{1}.{0} ({2})", callerMemberName, callerSourceFilePath, callerSourceLineNumber);
+                    categoryString = string.Format("{1}.{0} ({2})", callerMemberName, strippedCallerSourceFilePath, callerSourceLineNumber);
                 }
             }
 			if (!string.IsNullOrWhiteSpace(argumentFormatString))
@@ -1637,7 +1636,7 @@ namespace Pelranix.Components.Extensions.Tracing
 				idGroup = Convert.ToInt32(idGroupEnum);
 			}
 
-			WriteLine(level, message, categoryString, argumentString, exp, null, 
+			WriteLine(level, message, categoryString, argumentString, exp, sender, 
                 id, 
                 idGroup,
 				(onlyToIdTrace == true),
@@ -2258,16 +2257,17 @@ namespace Pelranix.Components.Extensions.Tracing
 								folderNameIdGroup += " - " + s_DictFolderNamesForDifferentIdGroups[idGroup];
 							}
 
-							// The path always uses backslash separators, whatever the platform.
+							// The path uses the separator of the OS it runs on.
 							// The layout is base\By ID\ID Group n[ - name]\ID x\Trace app IDx
 							// time.csv. Directory_TraceById_BaseFolder overrides the trace
 							// directory when it is set.
-							string fileName = string.Format("{0}\\By ID\\{4}\\ID {3}\\Trace {1} ID{3} {2}.csv",
+							string fileName = string.Format("{0}{5}By ID{5}{4}{5}ID {3}{5}Trace {1} ID{3} {2}.csv",
 								(Directory_TraceById_BaseFolder ?? Directories.Trace.FullName),
 								Directories.ApplicationName,
 								now.ToFileName(""),
                                 id,
-								folderNameIdGroup);
+								folderNameIdGroup,
+								Path.DirectorySeparatorChar);
 
 							string dir = Path.GetDirectoryName(fileName);
 							if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
