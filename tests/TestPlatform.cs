@@ -1,6 +1,10 @@
 using System.Runtime.CompilerServices;
 using FormsHost;
 
+// The app, TraceX and Xamarin.Forms keep process-wide state (levels, trace files, the current
+// application): the test classes run one after the other.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Zalridex.Tests
 {
     internal static class TestPlatform
