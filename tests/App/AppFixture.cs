@@ -39,6 +39,10 @@ namespace Zalridex.Tests.App
             });
             StandInGrills.Create(1);
             m_Service = StartService(out _, null, port);
+            // The app's web connector has met the service (and so keeps its address) before a test
+            // changes the address setting.
+            var devices = App.ZalridexDeviceManager.Devices;
+            WaitFor(() => { lock (devices) return devices.Any(d => d.SerialNumber == "WEB000000001"); }, 20);
         }
 
         /// <summary>Starts the grill web service on a free port of 127.0.0.1 and returns its address.</summary>
