@@ -1,3 +1,5 @@
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using FormsHost;
 
@@ -18,6 +20,36 @@ namespace Zalridex.Tests
             Directory.CreateDirectory(preferences);
             Environment.SetEnvironmentVariable("ZALRIDEX_PREFERENCES", preferences);
             HostPlatform.Init();
+        }
+
+        /// <summary>Waits up to the timeout for the condition, checked on the main thread.</summary>
+        internal static bool WaitFor(Func<bool> condition, double seconds)
+        {
+            var loop = HostPlatform.Init();
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (loop.Invoke(condition)) return true;
+                Thread.Sleep(20);
+            }
+            return loop.Invoke(condition);
+        }
+
+        /// <summary>The trace lines written while the action runs.</summary>
+        internal static List<string> Traced(Action action)
+        {
+            var listener = new LineListener();
+            Trace.Listeners.Add(listener);
+            try { action(); }
+            finally { Trace.Listeners.Remove(listener); }
+            return listener.Lines.ToList();
+        }
+
+        private sealed class LineListener : TraceListener
+        {
+            public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+            public override void Write(string message) { }
+            public override void WriteLine(string message) => Lines.Enqueue(message);
         }
     }
 }

@@ -63,16 +63,7 @@ namespace Zalridex.Tests.App
         }
 
         /// <summary>Waits up to the timeout for the condition, checked on the main thread.</summary>
-        public bool WaitFor(Func<bool> condition, double seconds = 10)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (DateTime.Now < end)
-            {
-                if (Loop.Invoke(condition)) return true;
-                Thread.Sleep(50);
-            }
-            return Loop.Invoke(condition);
-        }
+        public bool WaitFor(Func<bool> condition, double seconds = 10) => TestPlatform.WaitFor(condition, seconds);
 
         public void Dispose()
         {

@@ -1,6 +1,4 @@
 extern alias droid;
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Android.OS;
 using Android.Views;
@@ -29,22 +27,6 @@ namespace Zalridex.Tests.Droid
         static DroidTests()
         {
             Forms.Init(s_Activity, null);
-        }
-
-        private static List<string> Traced(Action action)
-        {
-            var listener = new LineListener();
-            Trace.Listeners.Add(listener);
-            try { action(); }
-            finally { Trace.Listeners.Remove(listener); }
-            return listener.Lines.ToList();
-        }
-
-        private sealed class LineListener : TraceListener
-        {
-            public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
-            public override void Write(string message) { }
-            public override void WriteLine(string message) => Lines.Enqueue(message);
         }
 
         [Fact]
@@ -82,7 +64,7 @@ namespace Zalridex.Tests.Droid
             var vibrator = (Vibrator)s_Activity.GetSystemService(Android.Content.Context.VibratorService);
             int before = vibrator.Vibrations.Count;
 
-            List<string> lines = Traced(() => DependencyService.Get<ISounds>().Vibrate(0));
+            List<string> lines = TestPlatform.Traced(() => DependencyService.Get<ISounds>().Vibrate(0));
 
             Assert.Equal(before, vibrator.Vibrations.Count);
             Assert.Contains(lines, l => l.Contains("Warning") && l.Contains("Android.SoundsImplementation.Vibrate") && l.Contains("ArgumentException"));
@@ -104,7 +86,7 @@ namespace Zalridex.Tests.Droid
         [Fact]
         public void LoadAssembly_WritesBannerAndKeepsActivity()
         {
-            List<string> lines = Traced(() => SayHello.LoadAssembly(s_Activity, typeof(DroidTests)));
+            List<string> lines = TestPlatform.Traced(() => SayHello.LoadAssembly(s_Activity, typeof(DroidTests)));
 
             Assert.Contains(lines, l => l.Contains("Important") && l.Contains("Extensions.Droid.Loadassembly"));
             Assert.Same(s_Activity, SayHello.CurrentMainActivity);

@@ -10,21 +10,11 @@ using Timer = Pelranix.Components.Extensions.Helpers.Timer;
 
 namespace Zalridex.Tests.Xf
 {
-    /// <summary>The main thread of the run's platform, and a bounded wait for what it does.</summary>
+    /// <summary>The main thread of the run's platform.</summary>
     internal static class Main
     {
         public static readonly MainLoop Loop = HostPlatform.Init();
 
-        public static bool WaitFor(Func<bool> condition, double seconds = 3)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!Loop.Invoke(condition))
-            {
-                if (DateTime.Now > end) return false;
-                Thread.Sleep(20);
-            }
-            return true;
-        }
     }
 
     public class ActivationTests
@@ -101,7 +91,7 @@ namespace Zalridex.Tests.Xf
             timer.Interval = TimeSpan.FromMilliseconds(100);
 
             Main.Loop.Invoke(() => Tap(corners, TL, BR, TR));
-            Assert.True(Main.WaitFor(() => !timer.Enabled));
+            Assert.True(TestPlatform.WaitFor(() => !timer.Enabled, 3));
             Main.Loop.Invoke(() => Tap(corners, BL));
 
             Assert.Equal(0, activations());

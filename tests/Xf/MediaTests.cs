@@ -16,7 +16,7 @@ namespace Zalridex.Tests.Xf
             timer.Tick2 += (s, e) => { if (e.Timer == timer) ticks2++; };
 
             timer.Start();
-            Assert.True(Main.WaitFor(() => ticks >= 3 && ticks2 == ticks));
+            Assert.True(TestPlatform.WaitFor(() => ticks >= 3 && ticks2 == ticks, 3));
             Main.Loop.Invoke(timer.Stop);
             int stopped = ticks;
             Thread.Sleep(150);
@@ -36,7 +36,7 @@ namespace Zalridex.Tests.Xf
 
             camera.CapturePhoto();
 
-            Assert.True(Main.WaitFor(() => taken != null));
+            Assert.True(TestPlatform.WaitFor(() => taken != null, 3));
             Assert.Equal("/pictures/IMG_1.jpg", taken);
         }
 
@@ -68,7 +68,7 @@ namespace Zalridex.Tests.Xf
 
             // While it plays, the renderer's position is reported.
             position = TimeSpan.FromSeconds(1.5);
-            Assert.True(Main.WaitFor(() => reported == position));
+            Assert.True(TestPlatform.WaitFor(() => reported == position, 3));
             Assert.Equal(position, Main.Loop.Invoke(() => player.CurrentPosition));
             Main.Loop.Invoke(player.Stop);
             Assert.Equal("stop", calls.Last());

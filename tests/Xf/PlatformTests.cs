@@ -1,5 +1,3 @@
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Reflection;
 using Pelranix.Components.Extensions.Classes.Enumerations;
 using Pelranix.Components.Extensions.Xf;
@@ -90,23 +88,11 @@ namespace Zalridex.Tests.Xf
         [Fact]
         public void SayHello_LoadAssemblyRecordsNoVersionWithoutAppVersionService()
         {
-            var lines = new ConcurrentQueue<string>();
-            var listener = new Listener(lines);
-            Trace.Listeners.Add(listener);
-            try { Main.Loop.Invoke(() => SayHello.LoadAssembly(typeof(ZalridexApp))); }
-            finally { Trace.Listeners.Remove(listener); }
+            List<string> lines = TestPlatform.Traced(() => Main.Loop.Invoke(() => SayHello.LoadAssembly(typeof(ZalridexApp))));
 
             Assert.Contains(lines, l => l.Contains("Warning") && l.Contains("build number/version returns null"));
             Assert.Contains(lines, l => l.Contains("Important") && l.Contains("Pelranix.Components.Extensions.Xf.Loadassembly"));
             Assert.Equal("n.a.", typeof(Pelranix.Components.Extensions.Tracing.TraceX).GetField("s_XfVersionString", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
-        }
-
-        private sealed class Listener : TraceListener
-        {
-            private readonly ConcurrentQueue<string> m_Lines;
-            public Listener(ConcurrentQueue<string> lines) { m_Lines = lines; }
-            public override void Write(string message) { }
-            public override void WriteLine(string message) => m_Lines.Enqueue(message);
         }
     }
 }
