@@ -38,18 +38,27 @@ namespace Zalridex.Tests.App
                 StartScreen = Screen.Show();
             });
             StandInGrills.Create(1);
-            m_Service = StartService(out _, null, port);
+            // Its device list starts with one without a serial number, whose first fetch fails.
+            var seed = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(ServiceDirectory, "devices.json"))).AsArray();
+            var blank = seed[0].DeepClone();
+            blank["SerialNumber"] = "";
+            seed.Insert(0, blank);
+            string seedFile = Path.Combine(Path.GetTempPath(), $"zalridex-devices-{port}.json");
+            File.WriteAllText(seedFile, seed.ToJsonString());
+            m_Service = StartService(out _, seedFile, port);
             // The app's web connector has met the service (and so keeps its address) before a test
             // changes the address setting.
             var devices = App.ZalridexDeviceManager.Devices;
             WaitFor(() => { lock (devices) return devices.Any(d => d.SerialNumber == "WEB000000001"); }, 20);
         }
 
+        private static string ServiceDirectory => Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "GrillWebService", "bin",
+            new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0");
+
         /// <summary>Starts the grill web service on a free port of 127.0.0.1 and returns its address.</summary>
         public static Process StartService(out string address, string devicesFile = null, int port = 0)
         {
-            string dll = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "GrillWebService", "bin",
-                new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "GrillWebService.dll");
+            string dll = Path.Combine(ServiceDirectory, "GrillWebService.dll");
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
             foreach (var a in new[] { dll, "--urls", $"http://127.0.0.1:{port}" }) info.ArgumentList.Add(a);
             if (devicesFile != null) { info.ArgumentList.Add("--devices"); info.ArgumentList.Add(devicesFile); }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Zalridex.Tests.App
 {
-    /// <summary>Web grills (A3, A5 web): the app and WebDemoConnector against the fixture's grill web service (default seed).</summary>
+    /// <summary>Web grills (A3, A5 web): the app and WebDemoConnector against the fixture's grill web service (default seed, after a device without serial number whose fetch fails).</summary>
     [Collection("App")]
     public class WebTests
     {

@@ -80,7 +80,8 @@ namespace Bravelio.Applications.Zalridex.Code
 
         public ZalridexDevice[] GetAvailableDevice()
         {
-            return m_Devices.ToArray();
+            lock (m_Devices)
+                return m_Devices.ToArray();
         }
 
         /// <summary>
@@ -229,14 +230,22 @@ namespace Bravelio.Applications.Zalridex.Code
                 // add new
                 foreach (string serial in newSerials)
                 {
-                    // new device
-                    var dev = new ZalridexDeviceWeb(true) { SerialNumber = serial };
-                    dev.IsOnline = true;
-                    // The first fetch passes false where known devices pass true.
-                    await dev.UpdateFromWeb(false);
-                    if (dev.IsVisible)
-                        lock (m_Devices)
-                            m_Devices.Add(dev);
+                    // Each new serial is added on its own, so one failing device never stops the rest.
+                    try
+                    {
+                        // new device
+                        var dev = new ZalridexDeviceWeb(true) { SerialNumber = serial };
+                        dev.IsOnline = true;
+                        // The first fetch passes false where known devices pass true.
+                        await dev.UpdateFromWeb(false);
+                        if (dev.IsVisible)
+                            lock (m_Devices)
+                                m_Devices.Add(dev);
+                    }
+                    catch (Exception exc)
+                    {
+                        TraceX.WriteHandledException("UpdateAvailableWebDevice bei new devices foreach", "ZalridexDeviceManager", null, exc);
+                    }
                 }
 
                 if (newSerials.Count > 0 || remove.Count > 0)

@@ -331,7 +331,7 @@ namespace Bravelio.Applications.Zalridex.Controls.TabContents
             Soundplayer.Default.Stop();
 
             // Alarm zurücksetzen
-            m_AlarmActive = null;
+            DeactivateAlarm();
             ActivateAlarm();
         }
 
