@@ -34,6 +34,8 @@ namespace Zalridex.Tests.Droid
         {
             s_Activity.Window.Attributes = new WindowManagerLayoutParams { Flags = WindowManagerFlags.KeepScreenOn };
 
+            // Hidden twice: Show still brings back the flags from before the first Hide.
+            StatusBarVisibility.Hide();
             StatusBarVisibility.Hide();
             Assert.Equal(WindowManagerFlags.KeepScreenOn | WindowManagerFlags.Fullscreen, s_Activity.Window.Attributes.Flags);
             StatusBarVisibility.Show();

@@ -22,6 +22,8 @@ namespace Pelranix.Components.Extensions.DependencyServices
     {
         public View m_RootActivity;
 
+        private Activity m_Activity;
+
         private Vibrator m_Vibrator;
 
         public void KeyboardClick()
@@ -31,9 +33,10 @@ namespace Pelranix.Components.Extensions.DependencyServices
                 Activity activity = (Activity)XF.Forms.Context;
                 // This must be the "root" view, not current main view
                 // since the app frame internally swaps out views.
-                if(m_RootActivity == null)
+                if(m_RootActivity == null || m_Activity != activity)
                 {
-                    // Looked up only on the first call and reused afterwards.
+                    // Looked up on the first call and again for a new activity (e.g. after a rotation), reused otherwise.
+                    m_Activity = activity;
                     m_RootActivity = activity.FindViewById<View>(Android.Resource.Id.Content);
                 }
                 m_RootActivity.PlaySoundEffect(SoundEffects.Click);

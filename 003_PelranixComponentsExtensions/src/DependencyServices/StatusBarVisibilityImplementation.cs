@@ -16,7 +16,7 @@ namespace Pelranix.Components.Extensions.DependencyServices
     public class StatusBarVisibilityImplementation : IStatusBarVisibility
     {
         /// <summary>
-        /// Null until HideStatusBar runs, so ShowStatusBar alone leaves the flags as they are.
+        /// Null while the status bar is shown, so ShowStatusBar alone leaves the flags as they are.
         /// </summary>
         private WindowManagerFlags? m_OriginalFlags;
 
@@ -27,8 +27,10 @@ namespace Pelranix.Components.Extensions.DependencyServices
         {
             Activity activity = (Activity)XF.Forms.Context;
             WindowManagerLayoutParams wmlp = activity.Window.Attributes;
-            // Saved before Fullscreen is added so ShowStatusBar can restore the exact earlier set.
-            m_OriginalFlags = wmlp.Flags;
+            // Saved before Fullscreen is added so ShowStatusBar can restore the exact earlier set;
+            // a second call keeps the set saved by the first.
+            if (!m_OriginalFlags.HasValue)
+                m_OriginalFlags = wmlp.Flags;
             wmlp.Flags |= WindowManagerFlags.Fullscreen;
             // The window applies the change only when the attributes are assigned back.
             activity.Window.Attributes = wmlp;
@@ -40,6 +42,7 @@ namespace Pelranix.Components.Extensions.DependencyServices
             if (m_OriginalFlags.HasValue)
             {
                 wmlp.Flags = m_OriginalFlags.Value;
+                m_OriginalFlags = null;
             }
             activity.Window.Attributes = wmlp;
         }

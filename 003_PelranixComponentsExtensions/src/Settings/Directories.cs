@@ -148,12 +148,11 @@ namespace Pelranix.Components.Extensions.Settings
                 // not exist gets replaced.
                 if ((s_LocalApplicationData == null) || (!s_LocalApplicationData.Exists))
                 {
-                    // A subdirectory containing the volume separator or starting with the
-                    // directory separator counts as a full path of its own. The company name is
-                    // then left out, giving SubDirectory/ApplicationName. On Unix-like systems the
-                    // volume separator is '/', so any nested subdirectory takes this branch.
-                    if (s_SubDirectory.Contains(Path.VolumeSeparatorChar)
-                        || s_SubDirectory.StartsWith(Path.DirectorySeparatorChar.ToString()))
+                    // A rooted subdirectory (with a drive or starting with the directory
+                    // separator) counts as a full path of its own. The company name is then left
+                    // out, giving SubDirectory/ApplicationName. A nested relative one such as
+                    // "Logo GmbH/Daten" stays below LocalApplicationData.
+                    if (Path.IsPathRooted(s_SubDirectory))
                     {
                         // Es sieht so aus, als würde hier bereits ein Datenpfad benutzt, Ehre wem Ehre gebührt!
                         s_LocalApplicationData = Directory.CreateDirectory(Path.Combine(s_SubDirectory, s_ApplicationName));

@@ -123,10 +123,10 @@ namespace Pelranix.Components.Extensions.Settings
 				// instead of being returned stale.
 				if (s_LocalApplicationData == null || !s_LocalApplicationData.Exists)
 				{
-					// A SubDirectory with a volume separator or a leading separator is taken as an
+					// A rooted SubDirectory (with a drive or a leading separator) is taken as an
 					// absolute root, and CompanyName is skipped. For example "D:\Apps" gives
 					// D:\Apps\<ApplicationName>.
-					if (s_SubDirectory.Contains(Path.VolumeSeparatorChar) || s_SubDirectory.StartsWith(Path.DirectorySeparatorChar.ToString()))
+					if (Path.IsPathRooted(s_SubDirectory))
 					{
 						s_LocalApplicationData = Directory.CreateDirectory(Path.Combine(s_SubDirectory, s_ApplicationName));
 						return s_LocalApplicationData;
