@@ -76,11 +76,17 @@ namespace Zalridex.Tests.Extensions
 		{
 			// a file name that is no UTF-8 can't be reached through .NET's path strings, so "sub" stays
 			Process.Start(new ProcessStartInfo("sh", new[] { "-c", "touch \"$(printf 'bad\\377')\"" }) { WorkingDirectory = Path.Combine(Src, "sub") }).WaitForExit();
+			// a link to a folder elsewhere goes, what it points to stays
+			string elsewhere = Directory.CreateDirectory(Path.Combine(m_Root, "elsewhere")).FullName;
+			File.WriteAllText(Path.Combine(elsewhere, "keep.txt"), "keep");
+			Directory.CreateSymbolicLink(Path.Combine(Src, "link"), elsewhere);
 
 			IoHelper.DeleteResult result = IoHelper.DeleteDirectory(Src, true);
 
 			Assert.Equal(new[] { "bad\uFFFD" }, Files(Src).Select(Path.GetFileName));
 			Assert.Equal(new[] { typeof(FileNotFoundException), typeof(IOException), typeof(IOException) }, result.Exceptions.Select(e => e.GetType()));
+			Assert.True(File.Exists(Path.Combine(elsewhere, "keep.txt")));
+			Assert.False(Directory.Exists(Path.Combine(Src, "link")));
 		}
 
 		[Fact]

@@ -81,6 +81,8 @@ namespace Zalridex.Tests.Extensions
 			Assert.Equal("1d 02:03:04", new TimeSpan(1, 2, 3, 4).GetShortTimeString());
 			Assert.Equal(86400L, DateTimeHelpers.ToEpoch(new DateTime(1970, 1, 2)));
 			Assert.Equal(new DateTime(1970, 1, 2), DateTimeHelpers.FromEpoch(86400));
+			Assert.True(new DateTime(2024, 2, 29).GetDateTimeOfYear() < new DateTime(2023, 3, 1).GetDateTimeOfYear());
+			Assert.Equal("ReadOnly, Hidden", (FileAttributes.ReadOnly | FileAttributes.Hidden).GetEnumDescription());
 			Assert.Equal("a | b", new Exception("a", new Exception("b")).GetMessageAndInnerMessages());
 			ProcessHelper.SplitCommandParts("\"/usr/bin/my tool\" -x 1", out string file, out string arguments);
 			Assert.Equal(("/usr/bin/my tool", "-x 1"), (file, arguments));

@@ -73,6 +73,12 @@ namespace Zalridex.Tests.Extensions
 			Assert.True(sawCancel);
 			Assert.True(worker.IsCompleted);
 			Assert.True(watch.Elapsed < TimeSpan.FromSeconds(2));
+
+			// an async worker has finished only when its awaited work has ended
+			bool ended = false;
+			using var asyncArborter = new HardArborter("async worker", async token => { await Task.Delay(200); ended = true; }, CancellationToken.None, TaskCreationOptions.None);
+			await asyncArborter.StartTask();
+			Assert.True(ended);
 		}
 
 		[Fact]

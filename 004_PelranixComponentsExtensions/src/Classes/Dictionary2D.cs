@@ -233,9 +233,10 @@ namespace Pelranix.Components.Extensions.Classes
             foreach (Dictionary2DKey<TKey1, TKey2> current in list)
             {
                 base.Remove(current);
+                // A second key part that was used only by removed entries is unlisted too.
+                if (!Keys.Any(k => k.Key2.Equals(current.Key2)))
+                    m_Key2List.Remove(current.Key2);
             }
-            // Only the first-key list is updated. Second key parts that were used only by the
-            // removed entries stay listed.
             m_Key1List.Remove(key1);
         }
 
@@ -252,9 +253,10 @@ namespace Pelranix.Components.Extensions.Classes
             foreach (Dictionary2DKey<TKey1, TKey2> current in list)
             {
                 base.Remove(current);
+                // A first key part that was used only by removed entries is unlisted too.
+                if (!Keys.Any(k => k.Key1.Equals(current.Key1)))
+                    m_Key1List.Remove(current.Key1);
             }
-            // Only the second-key list is updated. First key parts that were used only by the
-            // removed entries stay listed.
             m_Key2List.Remove(key2);
         }
     }

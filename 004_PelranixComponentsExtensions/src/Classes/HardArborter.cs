@@ -115,9 +115,9 @@ namespace Pelranix.Components.Extensions.Classes
                 CancellationTokenRegistration registration = m_Aborter.Token.Register(Thread.CurrentThread.Abort);
                 try
                 {
-                    // The returned Task is not awaited. Completion is signalled when the delegate
-                    // returns, which may be before its asynchronous work ends.
-                    m_Action.Invoke(m_Linked.Token);
+                    // The returned Task is waited for on this thread, so completion is signalled
+                    // only when the asynchronous work has ended, and its faults reach the catches.
+                    m_Action.Invoke(m_Linked.Token).GetAwaiter().GetResult();
                 }
                 finally
                 {

@@ -74,6 +74,7 @@ namespace Pelranix.Components.Extensions.Classes
         public void Dispose()
         {
             ReleaseMultiStartPreventMutex();
+            m_MultiStartPreventMutex?.Dispose();
         }
     }
 }

@@ -9,9 +9,9 @@ namespace Pelranix.Components.Extensions.Extensions
         /// </summary>
         public static DateTime GetDateTimeOfYear(this DateTime date)
         {
-            // Year 1 is used so dates from different years compare by month, day and time only; 29
-            // February throws because year 1 is not a leap year.
-            return new DateTime(1, date.Month, date.Day).Add(date.TimeOfDay);
+            // The leap year 4 is used so dates from different years compare by month, day and time
+            // only, 29 February included.
+            return new DateTime(4, date.Month, date.Day).Add(date.TimeOfDay);
         }
 
         public static string ToFileName(this DateTime date, string extension = "")
@@ -29,9 +29,8 @@ namespace Pelranix.Components.Extensions.Extensions
         /// </summary>
         public static DateTime GetRoundedToSeconds(this DateTime dateTime)
         {
-            // Truncates rather than rounds: 12:00:00.999 becomes 12:00:00, and Kind is reset to
-            // Unspecified.
-            return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second);
+            // Truncates rather than rounds: 12:00:00.999 becomes 12:00:00; Kind is kept.
+            return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Kind);
         }
 
         /// <summary>
@@ -39,7 +38,7 @@ namespace Pelranix.Components.Extensions.Extensions
         /// </summary>
         public static DateTime GetRoundedToMilliSeconds(this DateTime dateTime)
         {
-            return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond);
+            return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond, dateTime.Kind);
         }
     }
 }

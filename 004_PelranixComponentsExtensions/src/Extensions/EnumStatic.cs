@@ -7,9 +7,9 @@ namespace Pelranix.Components.Extensions.Extensions
     {
         public static string GetEnumDescription(this Enum value)
         {
-            // Throws for a value that is not a named member, such as a combined flags value,
-            // because GetField returns null.
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
+            // A value that is not a named member, such as a combined flags value, has no field
+            // and gives its ToString text.
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if (attributes != null && attributes.Length > 0)
                 return attributes[0].Description;
             else

@@ -28,7 +28,8 @@ namespace Pelranix.Components.Extensions.Helpers
             {
                 if (s_Default == null)
                 {
-                    s_Default = new IntervallCheck<T>();
+                    // Of two first callers at once, both get the instance stored first.
+                    System.Threading.Interlocked.CompareExchange(ref s_Default, new IntervallCheck<T>(), null);
                 }
                 return s_Default;
             }

@@ -500,6 +500,13 @@ namespace Pelranix.Components.Extensions.Helpers
                 //dann RekursivSubdirs
                 foreach (string s in Directory.GetDirectories(targetDir))
                 {
+                    // A link (junction, symbolic link) to another folder is removed itself; the
+                    // folder it points to is left alone.
+                    if (new DirectoryInfo(s).LinkTarget != null)
+                    {
+                        Directory.Delete(s);
+                        continue;
+                    }
                     var ret2 = DeleteDirectory(s, ignoreExceptions, traceExceptions, true);
                     ret.Exceptions.AddRange(ret2.Exceptions);
                 }
