@@ -75,6 +75,23 @@ namespace Zalridex.Tests.Xf
         }
 
         [Fact]
+        public void MediaPlayer_RendererTornDownByDisposeOnly_NotByTheFinalizer()
+        {
+            int teardowns = 0;
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            void Abandon() => _ = new MediaPlayer { InternalDispose = () => Interlocked.Increment(ref teardowns) };
+            Abandon();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal(0, teardowns);
+
+            var player = new MediaPlayer { InternalDispose = () => teardowns++ };
+            player.Dispose();
+            player.Dispose();
+            Assert.Equal(1, teardowns);
+        }
+
+        [Fact]
         public void VideoSourceConverter_AddressesBecomeUriSourcesTheRestResources()
         {
             var converter = new VideoSourceConverter();

@@ -606,8 +606,9 @@ namespace Pelranix.Components.Extensions.CustomRenderers
             try
             {
                 // Renderer errors during disposal are logged and swallowed, so m_IsDisposed is
-                // still set and a second Dispose is a no-op.
-                if (InternalDispose != null) InternalDispose();
+                // still set and a second Dispose is a no-op. The renderer is torn down only
+                // through Dispose, never from the finalizer thread.
+                if (disposing && InternalDispose != null) InternalDispose();
             }
             catch (Exception ex) {
                 TraceX.WriteLine(TraceXLevel.HandledException, "HandledException at MediaPlayer Disposing", "extension.sf.portable.mediaplayer", ex);
@@ -617,7 +618,8 @@ namespace Pelranix.Components.Extensions.CustomRenderers
         }
 
         /// <summary>
-        /// Also runs InternalDispose from the finalizer thread if Dispose was never called.
+        /// If Dispose was never called, this only marks the player disposed; InternalDispose is
+        /// not run from the finalizer thread.
         /// </summary>
         ~MediaPlayer()
         {
