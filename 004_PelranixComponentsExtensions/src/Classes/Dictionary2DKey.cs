@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Pelranix.Components.Extensions.Classes
 {
@@ -57,9 +58,8 @@ namespace Pelranix.Components.Extensions.Classes
 
         public bool Equals(Dictionary2DKey<TKey1, TKey2> other)
         {
-            // This calls Equals on the key parts, so a null reference-typed key part throws
-            // NullReferenceException.
-            return other.m_Key1.Equals(m_Key1) && other.m_Key2.Equals(m_Key2);
+            // The default comparers also take a null reference-typed key part.
+            return EqualityComparer<TKey1>.Default.Equals(other.m_Key1, m_Key1) && EqualityComparer<TKey2>.Default.Equals(other.m_Key2, m_Key2);
         }
 
         public override int GetHashCode()

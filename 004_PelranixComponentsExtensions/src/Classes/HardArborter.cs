@@ -81,6 +81,16 @@ namespace Pelranix.Components.Extensions.Classes
             // The events are reset so that a restarted worker is not treated as already finished.
             m_WasAborted.Reset();
             m_TaskFinished.Reset();
+            // After an earlier cancel or abort the sources are made anew for the restart; an
+            // externally cancelled token still keeps the worker from running.
+            if (m_Linked.IsCancellationRequested && !m_CancellationToken.IsCancellationRequested)
+            {
+                m_CancellationTokenRegistration.Dispose();
+                m_Linked.Dispose();
+                m_Canceler.Dispose();
+                m_Aborter.Dispose();
+                InitializeThings();
+            }
             // The task is created with the linked token. If that token is already cancelled,
             // RunWorker never runs and the finished events are never set.
             Task task = new Task(RunWorker, m_Linked.Token, m_CreationOptions);
@@ -135,6 +145,8 @@ namespace Pelranix.Components.Extensions.Classes
             catch (Exception ex)
             {
                 Tracing.TraceX.WriteLine2(Tracing.TraceXLevel.HandledException, Tracing.TraceCategory.Extensions_HardArborter, "HandledException bei StartTask.Task", m_TaskName, ex);
+                // The task returned by StartTask faults with it, so its caller learns of it.
+                throw;
             }
             finally
             {

@@ -27,9 +27,8 @@ namespace Pelranix.Components.Extensions.Classes
 
         private static bool GetCapsLock()
         {
-            // The whole return value is masked, not only the low toggle bit, so a key that is held
-            // down also reads as on.
-            return ((ushort)GetKeyState(VK_CAPSLOCK) & 0xffff) != 0;
+            // Only the low toggle bit is read; the high bit tells whether the key is held down.
+            return ((ushort)GetKeyState(VK_CAPSLOCK) & 0x0001) != 0;
         }
 
         private static void SetCapsLock(bool value)
@@ -52,7 +51,7 @@ namespace Pelranix.Components.Extensions.Classes
 
         private static bool GetNumLock()
         {
-            return ((ushort)GetKeyState(VK_NUMLOCK) & 0xffff) != 0;
+            return ((ushort)GetKeyState(VK_NUMLOCK) & 0x0001) != 0;
         }
 
         private static void SetNumLock(bool value)
@@ -66,7 +65,7 @@ namespace Pelranix.Components.Extensions.Classes
 
         private static bool GetScrollLock()
         {
-            return ((ushort)GetKeyState(VK_SCROLLLOCK) & 0xffff) != 0;
+            return ((ushort)GetKeyState(VK_SCROLLLOCK) & 0x0001) != 0;
         }
 
         private static void SetScrollLock(bool value)

@@ -89,7 +89,7 @@ namespace Pelranix.Components.Extensions.Helpers
 					RedirectStandardOutput = true,
 					UseShellExecute = false
 				};
-				var process = new Process
+				using var process = new Process
 				{
 					StartInfo = processStartInfo
 				};
@@ -124,6 +124,7 @@ namespace Pelranix.Components.Extensions.Helpers
 				if (!exited)
 				{
 					result = ResultEnum.Timeout;
+					process.Kill(true);
 				}
 				else
 				{

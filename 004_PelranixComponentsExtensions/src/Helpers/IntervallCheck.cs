@@ -123,12 +123,14 @@ namespace Pelranix.Components.Extensions.Helpers
 
             // The comparison is strict: with a 1 minute interval and the last action at 10:00:00,
             // a check at exactly 10:01:00 still returns false.
-            if (m_LastActionDict[key] + m_CyclusLengthDict[key]  < now)
+            DateTime lastAction = m_LastActionDict[key];
+            if (lastAction + m_CyclusLengthDict[key]  < now)
             {
                 // Passing false lets a caller test the interval without starting a new cycle.
                 if (setLastActionTimestamp)
                 {
-                    m_LastActionDict[key] = now;
+                    // Of two callers at once, only the one that moves the timestamp on gets true.
+                    return m_LastActionDict.TryUpdate(key, now, lastAction);
                 }
                 return true;
             }

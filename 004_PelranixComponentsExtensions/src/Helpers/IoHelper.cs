@@ -48,7 +48,7 @@ namespace Pelranix.Components.Extensions.Helpers
 
                 // Names are compared in lower case, so this returns the file object whose spelling
                 // on disk matches, even when the caller wrote it in a different case.
-                if (f.FullName.ToLower() == fullName.ToLower())
+                if (f.FullName.ToLower() == Path.GetFullPath(fullName).ToLower())
                 {
                     return f;
                 }
@@ -338,11 +338,10 @@ namespace Pelranix.Components.Extensions.Helpers
                         {
                             foreach (var module in process.Modules)
                             {
-                                // Only the first module is compared, because the loop breaks after
-                                // it whether or not it matches.
+                                // Every module is compared; the loop breaks at the first match.
                                 if (((ProcessModule)module).FileName.ToLower() != lockedFilePass.ToLower())
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 myProcess.Add(process.ProcessName);
@@ -363,6 +362,7 @@ namespace Pelranix.Components.Extensions.Helpers
 
                         }
                     }
+                    process.Dispose();
                 }
 
             }

@@ -39,7 +39,7 @@ namespace Pelranix.Components.Extensions.Helpers
                 {
                     CreateNoWindow = true,
                     WindowStyle = ProcessWindowStyle.Hidden
-                });
+                })?.Dispose();
         }
     }
 }

@@ -2067,6 +2067,7 @@ namespace Pelranix.Components.Extensions.Tracing
 
 					proString = proString + ")" + "<br />";
 					result = result + proString;
+					process.Dispose();
 				}
 			}
 			catch (Exception ex)
@@ -2084,6 +2085,9 @@ namespace Pelranix.Components.Extensions.Tracing
 		/// <param name="e">The <see cref="AsyncCompletedEventArgs"/> instance containing the event data.</param>
 		private static void TraceMailClient_SendCompleted(object sender, AsyncCompletedEventArgs e)
 		{
+			// The send has ended either way: the message (the user token) and the client are done.
+			(e.UserState as MailMessage)?.Dispose();
+			(sender as SmtpClient)?.Dispose();
 			if (e.Error != null)
 			{
 				s_SmtpSendErrorCounter++;
