@@ -19,6 +19,7 @@ namespace Zalridex.Tests.App
         /// <summary>What the screen showed right after the start.</summary>
         public string StartScreen { get; private set; }
         private readonly Process m_Service;
+        private readonly string m_SeedFile;
 
         public AppFixture()
         {
@@ -43,9 +44,9 @@ namespace Zalridex.Tests.App
             var blank = seed[0].DeepClone();
             blank["SerialNumber"] = "";
             seed.Insert(0, blank);
-            string seedFile = Path.Combine(Path.GetTempPath(), $"zalridex-devices-{port}.json");
-            File.WriteAllText(seedFile, seed.ToJsonString());
-            m_Service = StartService(out _, seedFile, port);
+            m_SeedFile = Path.Combine(Path.GetTempPath(), $"zalridex-devices-{port}.json");
+            File.WriteAllText(m_SeedFile, seed.ToJsonString());
+            m_Service = StartService(out _, m_SeedFile, port);
             // The app's web connector has met the service (and so keeps its address) before a test
             // changes the address setting.
             var devices = App.ZalridexDeviceManager.Devices;
@@ -77,6 +78,7 @@ namespace Zalridex.Tests.App
         public void Dispose()
         {
             try { m_Service.Kill(); } catch (InvalidOperationException) { }
+            File.Delete(m_SeedFile);
         }
     }
 
