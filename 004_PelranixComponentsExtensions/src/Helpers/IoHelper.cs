@@ -42,13 +42,14 @@ namespace Pelranix.Components.Extensions.Helpers
             string filename = Path.GetFileName(fullName);
             DirectoryInfo di = new DirectoryInfo(path);
 
+            string fullPathLower = Path.GetFullPath(fullName).ToLower();
             FileInfo[] fiarr = di.GetFiles();
             foreach (FileInfo f in fiarr)
             {
 
                 // Names are compared in lower case, so this returns the file object whose spelling
                 // on disk matches, even when the caller wrote it in a different case.
-                if (f.FullName.ToLower() == Path.GetFullPath(fullName).ToLower())
+                if (f.FullName.ToLower() == fullPathLower)
                 {
                     return f;
                 }
