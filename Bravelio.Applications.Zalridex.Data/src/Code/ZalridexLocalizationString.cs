@@ -73,14 +73,14 @@ namespace Bravelio.Applications.Zalridex.Data.Code {
 		/// Klonen
 		/// </summary>
 		public ZalridexLocalizationString Clone() {
-			ZalridexLocalizationString ts = new ZalridexLocalizationString();
+			ZalridexLocalizationString clone = new ZalridexLocalizationString();
 
 			// Copies every language entry, including any beyond de and en, into a fresh instance.
 			foreach (var kvp in LocalizedStrings) {
-				ts.LocalizedStrings[kvp.Key] = kvp.Value;
+				clone.LocalizedStrings[kvp.Key] = kvp.Value;
 			}
 
-			return ts;
+			return clone;
 		}
 	}
 }
