@@ -20,7 +20,7 @@ namespace Pelranix.Components.Extensions.DependencyServices
     /// </summary>
     class SoundsImplementation : ISounds
     {
-        public View m_RootActivity;
+        public View m_RootView;
 
         private Activity m_Activity;
 
@@ -33,13 +33,13 @@ namespace Pelranix.Components.Extensions.DependencyServices
                 Activity activity = (Activity)XF.Forms.Context;
                 // This must be the "root" view, not current main view
                 // since the app frame internally swaps out views.
-                if(m_RootActivity == null || m_Activity != activity)
+                if(m_RootView == null || m_Activity != activity)
                 {
                     // Looked up on the first call and again for a new activity (e.g. after a rotation), reused otherwise.
                     m_Activity = activity;
-                    m_RootActivity = activity.FindViewById<View>(Android.Resource.Id.Content);
+                    m_RootView = activity.FindViewById<View>(Android.Resource.Id.Content);
                 }
-                m_RootActivity.PlaySoundEffect(SoundEffects.Click);
+                m_RootView.PlaySoundEffect(SoundEffects.Click);
             }
             catch(Exception ex)
             {
