@@ -95,7 +95,7 @@ namespace Bravelio.Applications.Zalridex.Code.Bluetooth
         // Text goes out as UTF-8 in a single write, with no framing or chunking added here.
         var dataBytes = Encoding.UTF8.GetBytes(data);
 
-        SendCharacteristic.Write(dataBytes).Subscribe(scanResult => { },
+        SendCharacteristic.Write(dataBytes).Subscribe(result => { },
           error => LogError(error, "SendData"));
       }
     }
@@ -108,7 +108,7 @@ namespace Bravelio.Applications.Zalridex.Code.Bluetooth
     private void Activate()
     {
       ReceivedCharacteristic.EnableNotifications(false).Subscribe(
-        scanResult => { },
+        result => { },
         error => LogError(error, "EnableNotifications"));
 
       ReceivedCharacteristic.WhenNotificationReceived().Subscribe(
@@ -123,8 +123,8 @@ namespace Bravelio.Applications.Zalridex.Code.Bluetooth
     {
       if (ReceivedCharacteristic != null)
       {
-        ReceivedCharacteristic.DisableNotifications().Subscribe(scanResult =>
-            DisableNotifications_Next(scanResult),
+        ReceivedCharacteristic.DisableNotifications().Subscribe(result =>
+            DisableNotifications_Next(result),
           error => LogError(error, "DisableNotifications TR1"));
 
         // Gives the disable-notifications request 2 seconds before the connection is cancelled. If
