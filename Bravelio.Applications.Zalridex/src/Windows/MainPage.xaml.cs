@@ -62,10 +62,10 @@ namespace Bravelio.Applications.Zalridex.Windows
     private void MainPage_CurrentPageChanged(object sender, EventArgs e)
       {
 			// Pages whose content is not a TabContentParent leave CurrentContent unchanged.
-			ContentPage THIS = CurrentPage as ContentPage;
-			if(THIS != null)
+			ContentPage page = CurrentPage as ContentPage;
+			if(page != null)
 				{
-				TabContentParent tab =	THIS.Content as TabContentParent;
+				TabContentParent tab =	page.Content as TabContentParent;
 				if(tab != null)
 					{
 					// Deactivate the previous content only when it differs, so reselecting the
