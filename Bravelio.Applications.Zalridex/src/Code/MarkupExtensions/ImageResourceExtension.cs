@@ -23,9 +23,7 @@ namespace Bravelio.Applications.Zalridex.Code.MarkupExtensions
 
 
 
-            var imageSource = GetImageFromResource(Source);
-
-            return imageSource;
+            return GetImageFromResource(Source);
 
         }
 
@@ -36,16 +34,12 @@ namespace Bravelio.Applications.Zalridex.Code.MarkupExtensions
         public static ImageSource GetImageFromResource(string resourceName)
         {
 
-            var imageSource = ImageSource.FromResource(resourceName, (System.Reflection.Assembly)null);
-
-            return imageSource;
+            return ImageSource.FromResource(resourceName, (System.Reflection.Assembly)null);
         }
         public static ImageSource GetImageFromFile(string fileName)
         {
 
-            var imageSource = ImageSource.FromFile(fileName);
-
-            return imageSource;
+            return ImageSource.FromFile(fileName);
         }
 
     }
