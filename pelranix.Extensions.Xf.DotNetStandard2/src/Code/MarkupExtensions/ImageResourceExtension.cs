@@ -30,13 +30,11 @@ namespace Pelranix.Components.Extensions.Code.MarkupExtensions
 
     public static ImageSource GetImageFromResource(string resourceName)
     {
-      ImageSource _tmpReturn = ImageSource.FromResource(resourceName, (Assembly)null);
-      return _tmpReturn;
+      return ImageSource.FromResource(resourceName, (Assembly)null);
     }
     public static ImageSource GetImageFromFile(string fileName)
     {
-      ImageSource _tmpReturn = ImageSource.FromFile(fileName);
-      return _tmpReturn;
+      return ImageSource.FromFile(fileName);
     }
 
   }

@@ -13,9 +13,7 @@ namespace Pelranix.Components.Extensions.Xf.Helpers
     public static Platform GetCurrentPlatform()
     {
 
-      string _tmpPlatformString = Device.RuntimePlatform;
-
-      switch (_tmpPlatformString)
+      switch (Device.RuntimePlatform)
       {
 
         case @"UWP":

@@ -23,8 +23,7 @@ namespace Pelranix.Components.Extensions.Xf.CustomRenderers.Videoplayers
     {
       // A null File prints as empty angle brackets, because string concatenation treats null as
       // empty.
-      string _tmpReturn = @"FileVideoSource <" + this.File + @">";
-      return _tmpReturn;
+      return @"FileVideoSource <" + this.File + @">";
     }
 
   }

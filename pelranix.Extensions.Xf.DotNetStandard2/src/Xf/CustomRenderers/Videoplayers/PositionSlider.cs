@@ -43,8 +43,7 @@ namespace Pelranix.Components.Extensions.Xf.CustomRenderers.Videoplayers
                                                                              {
                                                                                // Writing Value raises the Value change handled in
                                                                                // the constructor.
-                                                                               double _tmpNewValueAsDouble = ((TimeSpan)newValue).TotalSeconds;
-                                                                               ((Slider)bindable).Value = _tmpNewValueAsDouble;
+                                                                               ((Slider)bindable).Value = ((TimeSpan)newValue).TotalSeconds;
                                                                              });
 
     public TimeSpan Position

@@ -24,8 +24,7 @@ namespace Pelranix.Components.Extensions.Xf.CustomRenderers.Videoplayers
     public override string ToString()
     {
       // A null Path prints as empty angle brackets.
-      string _tmpReturn = @"ResourceVideoSource <" + this.Path + ">";
-      return _tmpReturn;
+      return @"ResourceVideoSource <" + this.Path + ">";
     }
 
   }

@@ -22,8 +22,7 @@ namespace Pelranix.Components.Extensions.Xf.CustomRenderers.Videoplayers
     public override string ToString()
     {
       // A null Uri prints as empty angle brackets.
-      string _tmpReturn = @"UriVideoSource <" + this.Uri + ">";
-      return _tmpReturn;
+      return @"UriVideoSource <" + this.Uri + ">";
     }
 
   }
