@@ -230,11 +230,11 @@ namespace Pelranix.Components.Extensions.Views
 
 						if (Orientation == RulerOrientationEnum.Horizontal)
 						{
-							AbsoluteLayout.SetLayoutBounds(box, new Rectangle((i) + ((double)halfI * 0.5), 0, thickness, length));
+							AbsoluteLayout.SetLayoutBounds(box, new Rectangle(i + halfI * 0.5, 0, thickness, length));
 						}
 						else
 						{
-							AbsoluteLayout.SetLayoutBounds(box, new Rectangle(0, (i) + ((double)halfI * 0.5), length, thickness));
+							AbsoluteLayout.SetLayoutBounds(box, new Rectangle(0, i + halfI * 0.5, length, thickness));
 						}
 						m_InnerCanvas.Children.Add(box);
 					}

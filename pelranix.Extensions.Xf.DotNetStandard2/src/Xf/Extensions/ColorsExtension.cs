@@ -19,7 +19,7 @@ namespace Pelranix.Components.Extensions.Xf.Extensions
         return Xamarin.Forms.Color.Default;
       }
 
-      return new Xamarin.Forms.Color((double)drawingColor.R / 255.0, (double)drawingColor.G / 255.0, (double)drawingColor.B / 255.0, (double)drawingColor.A / 255.0);
+      return new Xamarin.Forms.Color(drawingColor.R / 255.0, drawingColor.G / 255.0, drawingColor.B / 255.0, drawingColor.A / 255.0);
 
     }
 
