@@ -96,34 +96,34 @@ namespace Pelranix.Components.Extensions.Code
         #region "Private functions"
         private void AddButton(AbsoluteLayout absoluteLayout, SecretActivationCorner corner)
         {
-            var _Temp = new SimpleInvisibleButton();
+            var button = new SimpleInvisibleButton();
             // Proportional flags: 0.1 width and height means each button covers 10% of the layout
             // in each direction, anchored at its corner.
-            AbsoluteLayout.SetLayoutFlags(_Temp, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutFlags(button, AbsoluteLayoutFlags.All);
 
-            if (m_InvisibleColors.ContainsKey(corner)) _Temp.BackgroundColor = m_InvisibleColors[corner].MultiplyAlpha(1.0 / 256.0);
+            if (m_InvisibleColors.ContainsKey(corner)) button.BackgroundColor = m_InvisibleColors[corner].MultiplyAlpha(1.0 / 256.0);
 
             switch (corner)
             {
                 case SecretActivationCorner.TopLeft:
-                    _Temp.Touched += BtnTopLeft_Touched;
-                    AbsoluteLayout.SetLayoutBounds(_Temp, new Rectangle(0, 0, 0.1, 0.1));
+                    button.Touched += BtnTopLeft_Touched;
+                    AbsoluteLayout.SetLayoutBounds(button, new Rectangle(0, 0, 0.1, 0.1));
                     break;
                 case SecretActivationCorner.TopRight:
-                    _Temp.Touched += BtnTopRight_Touched;
-                    AbsoluteLayout.SetLayoutBounds(_Temp, new Rectangle(1, 0, 0.1, 0.1));
+                    button.Touched += BtnTopRight_Touched;
+                    AbsoluteLayout.SetLayoutBounds(button, new Rectangle(1, 0, 0.1, 0.1));
                     break;
                 case SecretActivationCorner.BottomRight:
-                    _Temp.Touched += BtnBottomRight_Touched;
-                    AbsoluteLayout.SetLayoutBounds(_Temp, new Rectangle(1, 1, 0.1, 0.1));
+                    button.Touched += BtnBottomRight_Touched;
+                    AbsoluteLayout.SetLayoutBounds(button, new Rectangle(1, 1, 0.1, 0.1));
                     break;
                 case SecretActivationCorner.BottomLeft:
-                    _Temp.Touched += BtnBottomLeft_Touched;
-                    AbsoluteLayout.SetLayoutBounds(_Temp, new Rectangle(0, 1, 0.1, 0.1));
+                    button.Touched += BtnBottomLeft_Touched;
+                    AbsoluteLayout.SetLayoutBounds(button, new Rectangle(0, 1, 0.1, 0.1));
                     break;
             }
-            absoluteLayout.Children.Add(_Temp);
-            m_Buttons[corner] = _Temp;
+            absoluteLayout.Children.Add(button);
+            m_Buttons[corner] = button;
         }
 
         private void CornerTouched(SecretActivationCorner corner)

@@ -13,12 +13,12 @@ namespace Pelranix.Components.Extensions.CustomRenderers
         /// <summary>
         /// Backing store for the CornerRadius property.
         /// </summary>
-        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create("CornerRadius", typeof(double), typeof(RoundedBox), (double)0, BindingMode.TwoWay, propertyChanged: TitleTextPropertyChanged);
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create("CornerRadius", typeof(double), typeof(RoundedBox), (double)0, BindingMode.TwoWay, propertyChanged: CornerRadiusPropertyChanged);
 
         /// <summary>
         /// Empty handler; the renderer is expected to read CornerRadius itself.
         /// </summary>
-        private static void TitleTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        private static void CornerRadiusPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
 
         }

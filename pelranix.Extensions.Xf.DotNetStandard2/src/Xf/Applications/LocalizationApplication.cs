@@ -195,9 +195,9 @@ namespace Pelranix.Components.Extensions.Xf.Applications
             // Order matters: before hook, create page, after-create hook while still unassigned,
             // assign MainPage, then refresh the language.
             BeforeMainWindowCreate();
-            Page v = CreateMainPage();
+            Page mainPage = CreateMainPage();
             AfterMainWindowCreate();
-            MainPage = v;
+            MainPage = mainPage;
             AfterMainWindowAssigned();
         }
     }
