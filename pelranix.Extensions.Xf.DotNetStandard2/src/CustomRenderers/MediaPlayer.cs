@@ -516,7 +516,7 @@ namespace Pelranix.Components.Extensions.CustomRenderers
         /// </summary>
         public void Stop() {
             // Checks ElementIsReadyToUse instead of IsRendererInitialized; the two are set
-            // together in the shown code.
+            // together in InternalFromRenderer_SetIsRendererInitialized.
             if (!m_IsDisposed && ElementIsReadyToUse)
             {
                 m_IsPlaying = false;

@@ -75,8 +75,8 @@ namespace Pelranix.Components.Extensions.Xf.Code.Fonts
         boldItalic.Family = fontFamily;
       }
 
-      // Registering the same family again, in any case or padding, replaces the earlier mapper. "
-      // Arial" and "arial" share one key.
+      // Registering the same family again, in any case or padding, replaces the earlier mapper.
+      // " Arial" and "arial" share one key.
       GetFontsByPlatform(platform: platform)[fontFamily.ToLower().Trim()] =
                   new FontMapper(platform: platform, fontFamily: fontFamily)
                   {
