@@ -12,7 +12,7 @@ namespace Pelranix.Components.Extensions.Classes
     /// </summary>
     public class LocalDrivesWatcher
     {
-        private List<String> s_CurrentRoots = new List<string>();
+        private List<String> m_CurrentRoots = new List<string>();
         private CancellationToken m_CancelToken;
         private TimeSpan m_TaskIntervall;
 
@@ -75,7 +75,7 @@ namespace Pelranix.Components.Extensions.Classes
                             LocalDriveRoots.Add(Drive.RootDirectory.FullName);
                             // On the first pass, every ready drive counts as new, because the list
                             // starts empty.
-                            if (!s_CurrentRoots.Contains(Drive.RootDirectory.FullName))
+                            if (!m_CurrentRoots.Contains(Drive.RootDirectory.FullName))
                             {
                                 OnNewDriveDetected(Drive.RootDirectory.FullName);
                             }
@@ -83,13 +83,13 @@ namespace Pelranix.Components.Extensions.Classes
                     }
                 }
 
-                foreach (String Root in s_CurrentRoots)
+                foreach (String Root in m_CurrentRoots)
                 {
                     if (!LocalDriveRoots.Contains(Root)) OnDriveRemovedDetected(Root);
                 }
                 // The list is replaced rather than changed in place, so the removal loop above
                 // enumerates a list that is never modified.
-                s_CurrentRoots = LocalDriveRoots;
+                m_CurrentRoots = LocalDriveRoots;
                 await System.Threading.Tasks.Task.Delay(m_TaskIntervall, m_CancelToken).ContinueWith(t => { });
             } while (!m_CancelToken.IsCancellationRequested);
         }

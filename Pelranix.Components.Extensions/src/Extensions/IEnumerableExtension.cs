@@ -22,7 +22,7 @@ namespace Pelranix.Components.Extensions.Extensions
         /// Shared Random instance, not synchronized, so calls from several threads at once are not
         /// covered.
         /// </summary>
-        private static Random m_Random = new Random();
+        private static Random s_Random = new Random();
 
         /// <summary>
         /// Gives each item a distinct random key and sorts by it; duplicate keys are drawn again so
@@ -37,7 +37,7 @@ namespace Pelranix.Components.Extensions.Extensions
                 int iIndex = 0;
                 do
                 {
-                    iIndex = m_Random.Next();
+                    iIndex = s_Random.Next();
 
                 } while (dic.ContainsKey(iIndex));
 
