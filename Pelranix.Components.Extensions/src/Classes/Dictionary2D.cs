@@ -149,11 +149,11 @@ namespace Pelranix.Components.Extensions.Classes
             }
 
             List<TValue> list = new List<TValue>();
-            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> key in this)
+            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> entry in this)
             {
-                if (key.Key.Key1.Equals(key1))
+                if (entry.Key.Key1.Equals(key1))
                 {
-                    list.Add(key.Value);
+                    list.Add(entry.Value);
                 }
             }
             return list.ToArray();
@@ -167,11 +167,11 @@ namespace Pelranix.Components.Extensions.Classes
             }
 
             List<TValue> list = new List<TValue>();
-            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> key in this)
+            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> entry in this)
             {
-                if (key.Key.Key2.Equals(key2))
+                if (entry.Key.Key2.Equals(key2))
                 {
-                    list.Add(key.Value);
+                    list.Add(entry.Value);
                 }
             }
             return list.ToArray();
@@ -188,14 +188,14 @@ namespace Pelranix.Components.Extensions.Classes
 
             bool removeKey1 = true;
             bool removeKey2 = true;
-            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> key2 in this)
+            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> entry in this)
             {
-                if (key2.Key.Key1.Equals(key.Key1))
+                if (entry.Key.Key1.Equals(key.Key1))
                 {
                     removeKey1 = false;
                 }
 
-                if (key2.Key.Key2.Equals(key.Key2))
+                if (entry.Key.Key2.Equals(key.Key2))
                 {
                     removeKey2 = false;
                 }
@@ -222,11 +222,11 @@ namespace Pelranix.Components.Extensions.Classes
             // Matching keys are collected first because removing entries while enumerating the
             // dictionary would throw.
             List<Dictionary2DKey<TKey1, TKey2>> list = new List<Dictionary2DKey<TKey1, TKey2>>();
-            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> key2 in this)
+            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> entry in this)
             {
-                if (key2.Key.Key1.Equals(key1))
+                if (entry.Key.Key1.Equals(key1))
                 {
-                    list.Add(key2.Key);
+                    list.Add(entry.Key);
                 }
             }
 
@@ -243,11 +243,11 @@ namespace Pelranix.Components.Extensions.Classes
         public void RemoveAllKeys(TKey2 key2)
         {
             List<Dictionary2DKey<TKey1, TKey2>> list = new List<Dictionary2DKey<TKey1, TKey2>>();
-            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> key2_ in this)
+            foreach (KeyValuePair<Dictionary2DKey<TKey1, TKey2>, TValue> entry in this)
             {
-                if (key2_.Key.Key2.Equals(key2))
+                if (entry.Key.Key2.Equals(key2))
                 {
-                    list.Add(key2_.Key);
+                    list.Add(entry.Key);
                 }
             }
             foreach (Dictionary2DKey<TKey1, TKey2> current in list)
