@@ -140,7 +140,7 @@ namespace Pelranix.Components.Extensions.Helpers
                                         if ((t.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                                         {
                                             // Subtracting the flag's numeric value removes only
-                                            // ReadOnly, because line 255 has already checked that
+                                            // ReadOnly, because the check above has made sure that
                                             // the bit is set.
                                             t.Attributes = (FileAttributes)(Convert.ToInt32(t.Attributes) - Convert.ToInt32(FileAttributes.ReadOnly));
                                         }
@@ -268,10 +268,10 @@ namespace Pelranix.Components.Extensions.Helpers
                     {
                         try
                         {
-                            var targetFolderMinus1 = new DirectoryInfo(System.IO.Path.Combine(targetFolder.FullName, folder.Name));
+                            var targetSubFolder = new DirectoryInfo(System.IO.Path.Combine(targetFolder.FullName, folder.Name));
                             // The same lists are passed down, so failedFileList and
                             // successfullCopied collect the results for the whole tree.
-                            CopyFolderTo(folder, targetFolderMinus1, includeSubFolders, overwrite, ignoreErrors, clearReadonlyOnTargetBefore, retryMax, failedFileList, successfullCopied);
+                            CopyFolderTo(folder, targetSubFolder, includeSubFolders, overwrite, ignoreErrors, clearReadonlyOnTargetBefore, retryMax, failedFileList, successfullCopied);
                         }
                         catch (Exception ex)
                         {
@@ -316,9 +316,9 @@ namespace Pelranix.Components.Extensions.Helpers
 
         #endregion Copy
 
-        private static string[] GetFileProcesses(string lockedFilePass)
+        private static string[] GetFileProcesses(string lockedFilePath)
         {
-            List<string> myProcess = new List<string>();
+            List<string> processNames = new List<string>();
 
             int count = 0;
 
@@ -340,12 +340,12 @@ namespace Pelranix.Components.Extensions.Helpers
                             foreach (var module in process.Modules)
                             {
                                 // Every module is compared; the loop breaks at the first match.
-                                if (((ProcessModule)module).FileName.ToLower() != lockedFilePass.ToLower())
+                                if (((ProcessModule)module).FileName.ToLower() != lockedFilePath.ToLower())
                                 {
                                     continue;
                                 }
 
-                                myProcess.Add(process.ProcessName);
+                                processNames.Add(process.ProcessName);
                                 break;
                             }
                         }
@@ -380,7 +380,7 @@ namespace Pelranix.Components.Extensions.Helpers
                       );
             }
 
-            return myProcess.ToArray();
+            return processNames.ToArray();
         }
 
 
