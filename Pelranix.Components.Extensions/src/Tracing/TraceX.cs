@@ -1968,22 +1968,22 @@ namespace Pelranix.Components.Extensions.Tracing
 					AlternateView alternateViewHtmlBody = AlternateView.CreateAlternateViewFromString(bodyString, Encoding.UTF8, "text/html");
 					msg.AlternateViews.Add(alternateViewHtmlBody);
 
-					SmtpClient ms = new SmtpClient(s_SmtpServer);
-					ms.SendCompleted += TraceMailClient_SendCompleted;
+					SmtpClient smtpClient = new SmtpClient(s_SmtpServer);
+					smtpClient.SendCompleted += TraceMailClient_SendCompleted;
 					// Default credentials take precedence. Explicit credentials are used only when
 					// both the user and the password are non-empty; otherwise no credentials are
 					// set.
 					if ((s_SmtpUseDefaultCredentials != null) && (s_SmtpUseDefaultCredentials == true))
 					{
-						ms.UseDefaultCredentials = true;
+						smtpClient.UseDefaultCredentials = true;
 					}
 					else if ((!String.IsNullOrEmpty(s_SmtpAuthPassword)) && (!String.IsNullOrEmpty(s_SmtpAuthUser)))
 					{
-						ms.Credentials = new NetworkCredential(s_SmtpAuthUser, s_SmtpAuthPassword);
+						smtpClient.Credentials = new NetworkCredential(s_SmtpAuthUser, s_SmtpAuthPassword);
 					}
 					// The message itself is passed as the user token. Delivery errors do not reach
 					// the catch below; they arrive in TraceMailClient_SendCompleted.
-					ms.SendAsync(msg, msg);
+					smtpClient.SendAsync(msg, msg);
 				}
 			}
 			catch (Exception ex)
@@ -2303,11 +2303,11 @@ namespace Pelranix.Components.Extensions.Tracing
 
 				if (s_DictTraceListenerById.ContainsKey(new Tuple<object, int>(id, idGroup)))
 				{
-					var x = s_DictTraceListenerById[new Tuple<object, int>(id, idGroup)];
-					if (x != null)
+					var listener = s_DictTraceListenerById[new Tuple<object, int>(id, idGroup)];
+					if (listener != null)
 					{
-						x.WriteLine(traceText.ToString());
-						x.Flush();
+						listener.WriteLine(traceText.ToString());
+						listener.Flush();
 					}
 				}
 
@@ -2396,33 +2396,33 @@ namespace Pelranix.Components.Extensions.Tracing
         public static void WriteSystemDatas(TraceXLevel traceXLevel, object id = null, int idGroup = 0, bool onlyToIdTrace = false)
 		{
 			// The labels are padded to 24 characters so the values line up in the file.
-			int z = 24;
+			int labelWidth = 24;
 
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "ApplicationVersionString".PadRight(z), argument: ApplicationVersionString,
-				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "CommonVersionString".PadRight(z), argument: CommonVersionString,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "ApplicationVersionString".PadRight(labelWidth), argument: ApplicationVersionString,
 				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
 
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "PC Name".PadRight(z), argument: NetworkClientName + ", " + NetworkDnsName,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "CommonVersionString".PadRight(labelWidth), argument: CommonVersionString,
 				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "IP".PadRight(z), argument: NetworkIp,
+
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "PC Name".PadRight(labelWidth), argument: NetworkClientName + ", " + NetworkDnsName,
 				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "MAC".PadRight(z), argument: NetworkMac,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "IP".PadRight(labelWidth), argument: NetworkIp,
+				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "MAC".PadRight(labelWidth), argument: NetworkMac,
 			id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "Systemstart vor".PadRight(z), argument: SystemUptimeString,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "Systemstart vor".PadRight(labelWidth), argument: SystemUptimeString,
 			id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkProgramDir".PadRight(z), argument: NetworkProgramDir,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkProgramDir".PadRight(labelWidth), argument: NetworkProgramDir,
 			id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkTraceDir".PadRight(z), argument: NetworkTraceDir,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkTraceDir".PadRight(labelWidth), argument: NetworkTraceDir,
 			id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
-			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkDataDir".PadRight(z), argument: NetworkDataDir,
+			WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "NetworkDataDir".PadRight(labelWidth), argument: NetworkDataDir,
 			id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
 
 			// This line is added only for per-ID files, to name the ID the file belongs to.
 			if (id != null)
 			{
-				WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "ID for this TraceFile".PadRight(z), argument: id.ToString(),
+				WriteLine2(TraceXLevel.Important, TraceCategory.TraceX, message: "ID for this TraceFile".PadRight(labelWidth), argument: id.ToString(),
 				id: id, idGroup: idGroup, onlyToIdTrace: onlyToIdTrace);
 			}
 		}
