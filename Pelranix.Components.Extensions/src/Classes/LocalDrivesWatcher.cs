@@ -51,7 +51,7 @@ namespace Pelranix.Components.Extensions.Classes
 
         private void StartDriveDetectionTask() 
         {
-            var Task = System.Threading.Tasks.Task.Run(() => DriveDetectionTask());
+            Task.Run(() => DriveDetectionTask());
         }
 
         /// <summary>

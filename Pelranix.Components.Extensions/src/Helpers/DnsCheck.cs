@@ -48,8 +48,7 @@ namespace Pelranix.Components.Extensions.Helpers
 		public static ResultEnum Check(string dnsServer, string dnsDomainFormatString, int timeout)
 		{
 			StringBuilder nslookupOutputString;
-			var result = Check(dnsServer, dnsDomainFormatString, timeout, out nslookupOutputString);
-			return result;
+			return Check(dnsServer, dnsDomainFormatString, timeout, out nslookupOutputString);
 		}
 
 		/// <summary>

@@ -1948,7 +1948,7 @@ namespace Pelranix.Components.Extensions.Tracing
 					bodyString = bodyString.Replace("{10}", ts.ToString());
 
 					bodyString = bodyString.Replace("{11a}", "Systemstart vor");
-					bodyString = bodyString.Replace("{11}", SystemUptimeString.ToString()); ;
+					bodyString = bodyString.Replace("{11}", SystemUptimeString);
 
 					bodyString = bodyString.Replace("{12a}", "Verzeichnisse");
 					bodyString = bodyString.Replace("{12}", directories);
