@@ -93,7 +93,7 @@ namespace Pelranix.Components.Extensions.Helpers
 					StartInfo = processStartInfo
 				};
 				// solange der Prozess läuft, werden die Daten entgegen genommen
-				process.OutputDataReceived += (x, y) =>
+				process.OutputDataReceived += (sender, e) =>
 				{
 					// Lines arriving after the wait and grace period are dropped so the analysed
 					// text stays fixed.
@@ -101,7 +101,7 @@ namespace Pelranix.Components.Extensions.Helpers
 					{
 						lock (processOutput)
 						{
-							processOutput.AppendLine(y.Data);
+							processOutput.AppendLine(e.Data);
 						}
 					}
 				};

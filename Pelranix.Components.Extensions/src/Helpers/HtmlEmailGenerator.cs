@@ -88,12 +88,12 @@ namespace Pelranix.Components.Extensions.Helpers
 		{
 			// The placeholders are: {0} border colour, {2} background, {3} width, {4} right
 			// border. {1} is unused here; the font colour is applied by the span in AddParagraph.
-			var styleBuilder = "border:solid {0} 0.5pt;border-right:{4};background:{2};padding:2.0pt 5.4pt 2.0pt 5.4pt";
+			var styleFormat = "border:solid {0} 0.5pt;border-right:{4};background:{2};padding:2.0pt 5.4pt 2.0pt 5.4pt";
 			// The width is emitted without a unit, for example "width:120".
-			if (width > 0) { styleBuilder += ";width:{3}"; }
+			if (width > 0) { styleFormat += ";width:{3}"; }
 			// Only the last cell of a row gets a right border, so neighbouring cells don't draw a
 			// double line.
-			var styleParam = string.Format(styleBuilder, borderColor, fontColor, backgroundColor, width, isLastCellOfRow ? "solid " + borderColor + " 0.5pt" : "none");
+			var styleParam = string.Format(styleFormat, borderColor, fontColor, backgroundColor, width, isLastCellOfRow ? "solid " + borderColor + " 0.5pt" : "none");
 			var paraAttributeForTd = new List<StringStringTuple>(new[]
 				{
 					new StringStringTuple("class", classOfParagraph),

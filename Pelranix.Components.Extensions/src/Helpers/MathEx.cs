@@ -21,12 +21,12 @@ namespace Pelranix.Components.Extensions.Helpers
             }
             else
             {
-                foreach (var dbl in others)
+                foreach (var other in others)
                 {
-                    if (dbl.HasValue)
+                    if (other.HasValue)
                     {
                         if (
-                            (dbl.Value >= first.Value)
+                            (other.Value >= first.Value)
                             )
                         {
                             ret = false;
